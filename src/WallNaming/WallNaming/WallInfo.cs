@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using WelviVio.LIB;
-using WelviVio.LIB.Arch;
 
 namespace WallNaming
 {
