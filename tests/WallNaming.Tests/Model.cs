@@ -22,6 +22,18 @@ namespace WallNaming.Tests
                 .Select(t => t.Name + "=" + walls.Count(w => ((Wall)w).WallType.Id == t.Id)).ToArray();
         }
 
+        public static WallType Rename(Document doc, string name, string newName)
+        {
+            using (Transaction trans = new Transaction(doc))
+            {
+                trans.Start("Rename");
+                WallType type = Type(doc, name);
+                type.Name = newName;
+                trans.Commit();
+                return type;
+            }
+        }
+
         public static WallNamingManager Manager(Document doc)
         {
             return new WallNamingManager(new ExternalCommandData(doc));

@@ -30,7 +30,7 @@ namespace WallNaming.Tests
             return result;
         }
 
-        /// <summary>Once a form of the type is shown, hands it to the action; a failure closes it.</summary>
+        /// <summary>Once a form of the type is shown and no message box is over it, hands it to the action; a failure closes it.</summary>
         public static void When<T>(Action<T> act) where T : Form
         {
             Timer timer = new Timer();
@@ -38,7 +38,7 @@ namespace WallNaming.Tests
             timer.Tick += (sender, e) =>
             {
                 T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
-                if (form == null) return;
+                if (form == null || Application.OpenForms.OfType<HYMessageBox>().Any()) return;
                 timer.Dispose();
                 try
                 {

@@ -45,7 +45,7 @@ namespace HYArchMethodLibrary.Utils.SelectMaterial
                 selectForm.MaximizeBox = false;
                 selectForm.MinimizeBox = false;
                 selectForm.ShowInTaskbar = false;
-                selectForm.StartPosition = FormStartPosition.CenterParent;
+                selectForm.StartPosition = FormStartPosition.CenterScreen;
                 selectForm.Text = "材质选择";
                 if (selectForm.ShowDialog() != DialogResult.OK || materialList.SelectedItem == null)
                 {
