@@ -1447,7 +1447,7 @@ namespace WallNaming
             _CopyDownWallStructBtn.TabIndex = 25;
             _CopyDownWallStructBtn.Text = "复制";
             _CopyDownWallStructBtn.UseVisualStyleBackColor = true;
-            _CopyDownWallStructBtn.Click += _OnDeleteOneWallStruct;
+            _CopyDownWallStructBtn.Click += _OnCopyOneWallStruct;
             // 
             // m_StructLayerSelectComBox
             // 
@@ -1471,7 +1471,7 @@ namespace WallNaming
             _DelOneWallStructBtn.TabIndex = 23;
             _DelOneWallStructBtn.Text = "删除";
             _DelOneWallStructBtn.UseVisualStyleBackColor = true;
-            _DelOneWallStructBtn.Click += _OnCopyOneWallStruct;
+            _DelOneWallStructBtn.Click += _OnDeleteOneWallStruct;
             // 
             // _MoveUpWallStructBtn
             // 
@@ -1482,7 +1482,7 @@ namespace WallNaming
             _MoveUpWallStructBtn.TabIndex = 22;
             _MoveUpWallStructBtn.Text = "上移";
             _MoveUpWallStructBtn.UseVisualStyleBackColor = true;
-            _MoveUpWallStructBtn.Click += _OnMoveDownWallStruct;
+            _MoveUpWallStructBtn.Click += _OnMoveUpWallStruct;
             // 
             // _DelDownWallStructBtn
             // 
@@ -1493,7 +1493,7 @@ namespace WallNaming
             _DelDownWallStructBtn.TabIndex = 21;
             _DelDownWallStructBtn.Text = "下移";
             _DelDownWallStructBtn.UseVisualStyleBackColor = true;
-            _DelDownWallStructBtn.Click += _OnMoveUpWallStruct;
+            _DelDownWallStructBtn.Click += _OnMoveDownWallStruct;
             // 
             // Column2
             // 
