@@ -761,7 +761,7 @@ namespace WallNaming
         {
             int SIndex = m_StructGridVeiw.CurrentCell.RowIndex;
             StructLayersInfo structLayerInfo = m_StructLayerInfoList[SIndex];
-            if (structLayerInfo.m_StructureLayer == null)
+            if (structLayerInfo.m_StructureLayer == null || m_StructLayerSelectComBox.SelectedIndex == -1)
             {
                 m_StructLayerSelectComBox.Visible = false;
                 return;
