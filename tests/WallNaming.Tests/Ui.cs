@@ -16,7 +16,10 @@ namespace WallNaming.Tests
     {
         private static Exception s_Failure;
 
-        /// <summary>Runs the command as the host does; while its window is open, acts on it, then clicks the button.</summary>
+        /// <summary>
+        /// Runs the command as the host does; while its window is open, acts on it, then clicks the button.
+        /// A message box that no Messages call answers is closed and fails the test.
+        /// </summary>
         public static Result RunCommand(Document doc, Action<WallNamingManagementForm> act, string closeButton = "m_OKBtn")
         {
             When<WallNamingManagementForm>(form =>
@@ -24,20 +27,40 @@ namespace WallNaming.Tests
                 act(form);
                 Get<Button>(form, closeButton).PerformClick();
             });
+            List<string> unexpected = new List<string>();
+            int ticks = 0;
+            Timer guard = new Timer();
+            guard.Interval = 20;
+            guard.Tick += (sender, e) =>
+            {
+                List<HYMessageBox> boxes = Application.OpenForms.OfType<HYMessageBox>().ToList();
+                ticks = boxes.Count == 0 ? 0 : ticks + 1;
+                if (ticks < 25) return;
+                unexpected.AddRange(boxes.Select(Text));
+                boxes.ForEach(box => box.Close());
+            };
+            guard.Start();
             string message = "";
             Result result = RevitHost.Program.RunCommand(doc, AppDomain.CurrentDomain.BaseDirectory, ref message);
+            guard.Dispose();
             Check();
+            Xunit.Assert.Empty(unexpected);
             return result;
         }
 
+        private static string Text(HYMessageBox box)
+        {
+            return box.Controls.OfType<Label>().Single().Text;
+        }
+
         /// <summary>Once a form of the type is shown and no message box is over it, hands it to the action; a failure closes it.</summary>
-        public static void When<T>(Action<T> act) where T : Form
+        public static void When<T>(Action<T> act, string title = null) where T : Form
         {
             Timer timer = new Timer();
             timer.Interval = 20;
             timer.Tick += (sender, e) =>
             {
-                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible);
+                T form = Application.OpenForms.OfType<T>().FirstOrDefault(f => f.Visible && (title == null || f.Text == title));
                 if (form == null || Application.OpenForms.OfType<HYMessageBox>().Any()) return;
                 timer.Dispose();
                 try
@@ -71,7 +94,7 @@ namespace WallNaming.Tests
             {
                 foreach (HYMessageBox box in Application.OpenForms.OfType<HYMessageBox>().Where(f => f.Visible).ToList())
                 {
-                    messages.Add(box.Controls.OfType<Label>().Single().Text);
+                    messages.Add(Text(box));
                     box.Close();
                 }
             };
