@@ -66,6 +66,8 @@ namespace System.Windows.Forms
 
     public class TreeListViewItem : ListViewItem
     {
+        private bool m_Expanded;
+
         public TreeListViewItem(string text, int imageIndex) : base(text, imageIndex)
         {
             Items = new TreeListViewItemCollection(null, this);
@@ -73,7 +75,6 @@ namespace System.Windows.Forms
 
         public TreeListViewItemCollection Items { get; private set; }
         public TreeListViewItem Parent { get; internal set; }
-        public bool IsExpanded { get; private set; }
 
         public int Level { get { return Parent == null ? 0 : Parent.Level + 1; } }
 
@@ -81,13 +82,13 @@ namespace System.Windows.Forms
 
         public void Expand()
         {
-            IsExpanded = true;
+            m_Expanded = true;
         }
 
         internal void AddVisible(List<TreeListViewItem> visible)
         {
             visible.Add(this);
-            if (!IsExpanded) return;
+            if (!m_Expanded) return;
             foreach (TreeListViewItem child in Items) child.AddVisible(visible);
         }
     }
