@@ -109,19 +109,11 @@ namespace System.Windows.Forms
 
         public TreeListViewItem this[int index] { get { return m_Items[index]; } }
 
-        /// <summary>Adds the item, in the order of the tree's comparer where it sorts.</summary>
         public TreeListViewItem Add(TreeListViewItem item)
         {
             item.Parent = m_Parent;
+            m_Items.Add(item);
             TreeListView tree = m_Owner ?? m_Parent.ListView;
-            TreeListViewItemCollectionComparer comparer = tree == null ? null : tree.Comparer;
-            int index = m_Items.Count;
-            if (comparer != null && comparer.SortOrder != SortOrder.None)
-            {
-                index = m_Items.FindIndex(other => comparer.Compare(item, other) < 0);
-                if (index == -1) index = m_Items.Count;
-            }
-            m_Items.Insert(index, item);
             if (tree != null) tree.ShowItem(item);
             return item;
         }
@@ -135,16 +127,11 @@ namespace System.Windows.Forms
         public IEnumerator<TreeListViewItem> GetEnumerator() { return m_Items.GetEnumerator(); }
         Collections.IEnumerator Collections.IEnumerable.GetEnumerator() { return GetEnumerator(); }
 
-        public class TreeListViewItemCollectionComparer : IComparer<TreeListViewItem>
+        /// <summary>The sort settings of the tree; the items keep the order they are added in.</summary>
+        public class TreeListViewItemCollectionComparer
         {
             public int Column { get; set; }
             public SortOrder SortOrder { get; set; }
-
-            public int Compare(TreeListViewItem x, TreeListViewItem y)
-            {
-                int order = string.Compare(x.SubItems[Column].Text, y.SubItems[Column].Text, StringComparison.CurrentCulture);
-                return SortOrder == SortOrder.Descending ? -order : order;
-            }
         }
     }
 }
