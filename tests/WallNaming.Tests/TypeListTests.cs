@@ -54,6 +54,21 @@ namespace WallNaming.Tests
         }
 
         [Fact]
+        public void CopyKeepsATypeAndItsWallsWhenItsNewNameIsTaken()
+        {
+            Document doc = Program.BuildSampleModel();
+            Ui.RunCommand(doc, form =>
+            {
+                Ui.CheckTypes(form, "内墙 - 200mm", "外墙 - 240mm");
+                for (int row = 3; row < 7; row++) Rules(form).Rows[row].Cells[0].Value = false;
+                Ui.Click(form, "m_CopyOneWallStructBtn");
+            });
+
+            Assert.Equal(new[] { "内墙 - 200mm=2", "隔墙 - 100mm=0", "常规 - 300mm=0", "叠层墙 1=1", "幕墙=0", "墙体 任意 1F=2", "墙体 任意 2F=1" }
+                , Model.Counts(doc));
+        }
+
+        [Fact]
         public void DirectRenameAddsATypeNamedByTheRules()
         {
             Document doc = Program.BuildSampleModel();

@@ -186,9 +186,9 @@ namespace WallNaming
             List<WallTypeInfo> typesCreated = new List<WallTypeInfo>();
             foreach (int Index in SelContainter)
             {
-                m_NamingManager.CopyCreateWallType(m_WallTypeInfoList[Index], _NamingConditions, _WallList, false, ref typesCreated);
+                bool isCreated = m_NamingManager.CopyCreateWallType(m_WallTypeInfoList[Index], _NamingConditions, _WallList, false, ref typesCreated);
 
-                if (typesCreated.Count > 0)
+                if (isCreated && typesCreated.Count > 0)
                 {
                     if (m_NamingManager.DeleteOneType(m_WallTypeInfoList[Index], ref typesCreated))
                     {
