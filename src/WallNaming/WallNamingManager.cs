@@ -62,7 +62,7 @@ namespace WallNaming
                     {
                         trans.RollBack();
                     }
-                    return true;
+                    return false;
                 }
             }
             return false;
@@ -79,7 +79,10 @@ namespace WallNaming
             {
                 return false;
             }
-            UpdateWallElements(wallTypeInfo, ref newWallTypeInfo);
+            if (!UpdateWallElements(wallTypeInfo, ref newWallTypeInfo))
+            {
+                return false;
+            }
             Transaction trans = null;
             try
             {
@@ -95,7 +98,7 @@ namespace WallNaming
                 {
                     trans.RollBack();
                 }
-                return true;
+                return false;
             }
         }
         /// <summary>
@@ -753,7 +756,7 @@ namespace WallNaming
         /// </summary>
         /// <param name="wallTypeInfo"></param>
         /// <param name="newWallTypeInfo"></param>
-        private void UpdateWallElements(WallTypeInfo wallTypeInfo, ref List<WallTypeInfo> newWallTypeInfo)
+        private bool UpdateWallElements(WallTypeInfo wallTypeInfo, ref List<WallTypeInfo> newWallTypeInfo)
         {
             Transaction trans = new Transaction(m_Doc);
             trans.Start("墙体统一命名_删除墙体类型_更改图元");
@@ -788,7 +791,7 @@ namespace WallNaming
                     }
                 }
                 trans.Commit();
-                return;
+                return true;
             }
             catch (Exception e)
             {
@@ -796,6 +799,7 @@ namespace WallNaming
                 {
                     trans.RollBack();
                 }
+                return false;
             }
         }
         /// <summary>

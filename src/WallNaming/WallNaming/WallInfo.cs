@@ -109,7 +109,7 @@ namespace WallNaming
                 }
                 catch (System.Exception ex)
                 {
-                    m_wallType = null;
+                    throw;
                 }
             }
             else if (IsChanged)
