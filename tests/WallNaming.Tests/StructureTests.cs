@@ -40,13 +40,13 @@ namespace WallNaming.Tests
             Ui.Click(form, button);
         }
 
-        /// <summary>Types the thickness of the row and moves the mouse off the box.</summary>
-        private static void TypeThickness(DataGridView grid, int row, string thickness)
+        /// <summary>Types the thickness of the row and moves the mouse off the box (or, with OnLeave, commits it by the keyboard).</summary>
+        private static void TypeThickness(DataGridView grid, int row, string thickness, string leaveEvent = "OnMouseLeave")
         {
             grid.CurrentCell = grid.Rows[row].Cells[2];
             grid.BeginEdit(true);
             grid.EditingControl.Text = thickness;
-            Ui.Raise(grid.EditingControl, "OnMouseLeave", System.EventArgs.Empty);
+            Ui.Raise(grid.EditingControl, leaveEvent, System.EventArgs.Empty);
         }
 
         private static void ChooseFunction(WallNamingManagementForm form, DataGridView grid, int row, string function)
@@ -137,13 +137,14 @@ namespace WallNaming.Tests
                 }, "材质选择");
                 ClickCell(grid, 2, 1);
                 TypeThickness(grid, 4, "30");
+                TypeThickness(grid, 0, "25", "OnLeave");
                 grid.EndEdit();
                 Press(form, grid, 4, "_CopyDownWallStructBtn");
                 Ui.Click(form, "m_RenameBtn");
             });
 
             CompoundStructure saved = Model.Type(doc, "外墙 - 240mm").GetCompoundStructure();
-            Assert.Equal(new[] { "Insulation 涂料 20", "Structure 混凝土 240", "Finish2 水泥砂浆 30", "Finish2 水泥砂浆 30" }
+            Assert.Equal(new[] { "Insulation 涂料 25", "Structure 混凝土 240", "Finish2 水泥砂浆 30", "Finish2 水泥砂浆 30" }
                 , saved.GetLayers().Select(l => l.Function + " " + doc.GetElement(l.MaterialId).Name + " " + System.Math.Round(l.Width * 304.8)));
             Assert.Equal(1, saved.GetFirstCoreLayerIndex());
             Assert.Equal(1, saved.GetLastCoreLayerIndex());

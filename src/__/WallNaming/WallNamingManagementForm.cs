@@ -820,6 +820,8 @@ namespace WallNaming
             {
                 temp.MouseLeave -= OnEditingTextBoxLoseFocus;
                 temp.MouseLeave += OnEditingTextBoxLoseFocus;
+                temp.Leave -= OnEditingTextBoxLoseFocus;
+                temp.Leave += OnEditingTextBoxLoseFocus;
             }
         }
 
@@ -860,8 +862,8 @@ namespace WallNaming
                 {
                     if (thickNum != 0)
                     {
-                        HYMessageBox.Show(strName + "，厚度必须为0");
                         temp.Text = strOldThick;
+                        HYMessageBox.Show(strName + "，厚度必须为0");
                         return;
                     }
                 }
@@ -869,8 +871,8 @@ namespace WallNaming
                 {
                     if (thickNum <= 0)
                     {
-                        HYMessageBox.Show(strName + "厚度必须为大于0的数值");
                         temp.Text = strOldThick;
+                        HYMessageBox.Show(strName + "厚度必须为大于0的数值");
                         return;
                     }
                 }
