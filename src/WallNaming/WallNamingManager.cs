@@ -657,17 +657,17 @@ namespace WallNaming
             string functionStr = "";
             switch (function)
             {
-                case MaterialFunctionAssignment.Finish1://面层2[4]
-                    functionStr = "面层2[4]";
+                case MaterialFunctionAssignment.Finish1://面层1[4]
+                    functionStr = "面层1[4]";
                     break;
-                case MaterialFunctionAssignment.Finish2://面层1[5]
-                    functionStr = "面层1[5]";
+                case MaterialFunctionAssignment.Finish2://面层2[5]
+                    functionStr = "面层2[5]";
                     break;
                 case MaterialFunctionAssignment.Insulation://保温层/空气层[3]
                     functionStr = "保温层/空气层[3]";
                     break;
-                case MaterialFunctionAssignment.Membrane://衬底层[100]
-                    functionStr = "衬底层[100]";
+                case MaterialFunctionAssignment.Membrane://涂膜层[100]
+                    functionStr = "涂膜层[100]";
                     break;
                 case MaterialFunctionAssignment.StructuralDeck://结构[支撑][200]
                     functionStr = "结构[支撑][200]";
@@ -675,8 +675,8 @@ namespace WallNaming
                 case MaterialFunctionAssignment.Structure://结构[支撑][1]
                     functionStr = "结构[支撑][1]";
                     break;
-                case MaterialFunctionAssignment.Substrate://涂膜层[2]
-                    functionStr = "涂膜层[2]";
+                case MaterialFunctionAssignment.Substrate://衬底层[2]
+                    functionStr = "衬底层[2]";
                     break;
                 default:
                     break;

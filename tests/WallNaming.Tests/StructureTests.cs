@@ -11,8 +11,8 @@ namespace WallNaming.Tests
     /// <summary>The jobs of the structure tab (墙类型自动取名), run in the window.</summary>
     public class StructureTests
     {
-        private static readonly string[] s_ExteriorLayers = { "面层2[4]|涂料|20", "核心边界（墙）|开端|-|disabled", "结构[支撑][1]|砌块|240"
-            , "核心边界（墙）|结束|-|disabled", "面层1[5]|水泥砂浆|20" };
+        private static readonly string[] s_ExteriorLayers = { "面层1[4]|涂料|20", "核心边界（墙）|开端|-|disabled", "结构[支撑][1]|砌块|240"
+            , "核心边界（墙）|结束|-|disabled", "面层2[5]|水泥砂浆|20" };
 
         private static DataGridView ShowLayers(WallNamingManagementForm form, string typeName)
         {
@@ -73,7 +73,7 @@ namespace WallNaming.Tests
             });
 
             Assert.Equal(s_ExteriorLayers, shown);
-            Assert.Equal(new[] { "核心边界（墙）|开端|-|disabled", "结构[支撑][1]|砌块|240", "结构[支撑][1]|砌块|240", "面层1[5]|水泥砂浆|20"
+            Assert.Equal(new[] { "核心边界（墙）|开端|-|disabled", "结构[支撑][1]|砌块|240", "结构[支撑][1]|砌块|240", "面层2[5]|水泥砂浆|20"
                 , "核心边界（墙）|结束|-|disabled" }, edited);
         }
 
@@ -117,7 +117,7 @@ namespace WallNaming.Tests
                 layers = Layers(grid);
             });
 
-            Assert.Equal(new[] { "面层2[4]厚度必须为大于0的数值", "可变，厚度必须为0" }, messages);
+            Assert.Equal(new[] { "面层1[4]厚度必须为大于0的数值", "可变，厚度必须为0" }, messages);
             Assert.Equal(s_ExteriorLayers.Take(4).Concat(new[] { "可变|水泥砂浆|可变" }), layers);
         }
 
