@@ -95,6 +95,14 @@ namespace WallNaming.Tests
 
                 Assert.Equal(new[] { "后缀名称已存在！请重新组合！" }, messages);
                 Assert.Equal(new[] { "-乙", "-丁" }, SuffixMarkSettingForm.ReadSuffixMarkList());
+                Ui.When<SuffixMarkSettingForm>(form =>
+                {
+                    SetName(form, "btnAddSuffixMark", "-戊");
+                    Ui.Click(form, "btnCancel");
+                });
+                new SuffixMarkSettingForm().ShowDialog();
+                Ui.Check();
+                Assert.Equal(new[] { "-乙", "-丁" }, SuffixMarkSettingForm.ReadSuffixMarkList());
                 Document doc = Program.BuildSampleModel();
                 WallNamingManager manager = Model.Manager(doc);
                 WallTypeInfo partition = new WallTypeInfo(Model.Rename(doc, "隔墙 - 100mm", "隔墙-乙"), "隔墙-乙", 0);

@@ -33,6 +33,7 @@ namespace WallNaming
             {
                 lbSuffixMarkList.Items.Add(form.SuffixName);
             }
+            form.Dispose();
         }
 
         private void btnModifySuffixMark_Click(Object sender, EventArgs e)
@@ -42,11 +43,13 @@ namespace WallNaming
 
             string oldName = lbSuffixMarkList.Items[index].ToString();
             List<string> nameList = GetNameList();
+            nameList.Remove(oldName);
             SetSuffixNameForm form = new SetSuffixNameForm(oldName, nameList);
             if (form.ShowDialog() == DialogResult.OK)
             {
                 lbSuffixMarkList.Items[index] = form.SuffixName;
             }
+            form.Dispose();
         }
 
         private void btnDeleteSuffixMark_Click(Object sender, EventArgs e)
@@ -67,6 +70,7 @@ namespace WallNaming
 
         private void SuffixMarkSettingFormFormClosed(Object sender, FormClosedEventArgs e)
         {
+            if (DialogResult != DialogResult.OK) return;
             List<string> sufixMarkList = GetNameList();
             SaveSuffixMarkList(sufixMarkList);
         }

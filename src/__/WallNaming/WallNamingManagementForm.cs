@@ -985,6 +985,7 @@ namespace WallNaming
             // 弹出层命名设置
             SuffixMarkSettingForm suffiSettingForm = new SuffixMarkSettingForm();
             suffiSettingForm.ShowDialog();   // 显示设置窗体
+            suffiSettingForm.Dispose();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
