@@ -713,6 +713,7 @@ namespace WallNaming
                     {
                         transaction.RollBack();
                     }
+                    HYMessageBox.Show(strMessage);
                 }
             }
         }
