@@ -7,7 +7,6 @@ using WelviVio.Controls;
 using HYArchMethodLibrary.Utils.SelectMaterial;
 using System.Collections;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using HYArchMethodLibrary;
 using Form = System.Windows.Forms.Form;
 using Color = System.Drawing.Color;
@@ -19,7 +18,6 @@ namespace WallNaming
     {
         #region 公共成员
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public WallNamingManagementForm(WallNamingManager namingManager, List<WallTypeInfo> wallTypeInfoList)
         {
             m_StructLayerInfoList = new List<StructLayersInfo>();
@@ -34,7 +32,6 @@ namespace WallNaming
 
         #region 事件处理
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnFormLoad(Object sender, EventArgs e)
         {
             Icon = WelviVio.LIB.Resource.WelviVioIcon;
@@ -47,7 +44,6 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnChangeTabs(Object sender, EventArgs e)
         {
             if (m_TabControl.SelectedIndex == 1)
@@ -56,7 +52,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCoordTreeListViewItemCheck(Object sender, ItemCheckedEventArgs e)
         {
             if (m_TabControl.SelectedIndex == 0)
@@ -65,7 +60,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnDelOneWallType(Object sender, EventArgs e)
         {
             // 判断模型中是否在使用
@@ -104,7 +98,6 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnDelNotUsedWallTypes(Object sender, EventArgs e)
         {
             // 判断模型中是否在使用
@@ -124,7 +117,6 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnChangeStructInfo(Object sender, EventArgs e)
         {
             // 判断是否有选中项
@@ -148,7 +140,6 @@ namespace WallNaming
             m_StructLayerSelectComBox.Visible = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnCopyCreateNewWallType(Object sender, EventArgs e)
         {
             // 判断是否有选中项
@@ -203,7 +194,6 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateExistWallTypes()
         {
             m_CoordTreeListView.Items.Clear();
@@ -262,13 +252,11 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OnSelectionChanged(Object sender, EventArgs e)
         {
             UpdateStructList();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void UpdateStructList()
         {
             if (m_TabControl.SelectedIndex == 0)
@@ -292,7 +280,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _UpdateRenameSetting(List<int> Containter, ref string strCategory, ref string strLevels, ref string strMaterial, ref string strThickness, ref string strFinish, ref string strFinishThickness)
         {
             strCategory = (false == m_CheckNeedDescrip.Checked) ? "墙体" : "墙体组合*";
@@ -358,7 +345,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private string Levels2Str(List<Level> levels)
         {
             string strReturn = "";
@@ -380,13 +366,11 @@ namespace WallNaming
             return strReturn;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private double FeetToMillimeter(double valueInFeet)
         {
             return valueInFeet * 304.8;     // 1英尺=304.8毫米
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _UpdateRenameSetting(List<int> Containter)
         {
             m_RenameGridView.Rows.Clear();
@@ -514,7 +498,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _UpdateStructWalls(int index)
         {
             if (index == -1)
@@ -545,7 +528,6 @@ namespace WallNaming
             _UpdateStructWallsDetail(0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _UpdateStructWallsDetail(int index)
         {
             m_StructGridVeiw.Rows.Clear();
@@ -591,7 +573,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<int> _GetSelectWallIndex()
         {
             List<int> Container = new List<int>();
@@ -615,7 +596,6 @@ namespace WallNaming
             return Container;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<int> _GetSelectedIndexsOfStruct()
         {
             List<int> Container = new List<int>();
@@ -655,14 +635,12 @@ namespace WallNaming
             return Container;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnChangeMatertialName(Object sender, DataGridViewCellEventArgs e)
         {
             _OpenMaterialSelect(sender, e);
             _OpenStructSelectCombox(sender, e);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OpenMaterialSelect(Object sender, DataGridViewCellEventArgs e)
         {
             if (e.ColumnIndex != 1)
@@ -718,7 +696,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OpenStructSelectCombox(Object sender, DataGridViewCellEventArgs e)
         {
             if (e.ColumnIndex != 0)
@@ -757,7 +734,6 @@ namespace WallNaming
             m_StructLayerSelectComBox.BringToFront();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void Cmb_SelectedIndexChanged(object sender, EventArgs e)
         {
             int SIndex = m_StructGridVeiw.CurrentCell.RowIndex;
@@ -813,7 +789,6 @@ namespace WallNaming
             _UpdateStructWallsDetail(SIndex);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnEditingTextBoxExitEvent(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             TextBox temp = e.Control as TextBox;
@@ -826,7 +801,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnEditingTextBoxLoseFocus(object sender, EventArgs e)
         {
             // 离开需要判断是否为厚度
@@ -883,7 +857,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnChangeNeedDescrip(object sender, EventArgs e)
         {
             if (m_RenameGridView.Rows.Count == 0)
@@ -901,7 +874,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnDirectRename(object sender, EventArgs e)
         {
             List<int> SelContainter = _GetSelectWallIndex();
@@ -947,7 +919,6 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private List<NamingRegularInfo> _GetNamingRegulars()
         {
             List<NamingRegularInfo> namingRegulars = new List<NamingRegularInfo>();
@@ -980,7 +951,6 @@ namespace WallNaming
             return namingRegulars;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnClickSuffixSetting(object sender, EventArgs e)
         {
             // 弹出层命名设置
@@ -989,7 +959,6 @@ namespace WallNaming
             suffiSettingForm.Dispose();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OnMoveUpWallStruct(object sender, EventArgs e)
         {
             if (m_StructGridVeiw.SelectedCells.Count != 1)
@@ -1017,7 +986,6 @@ namespace WallNaming
             m_StructLayerSelectComBox.Visible = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OnMoveDownWallStruct(object sender, EventArgs e)
         {
             if (m_StructGridVeiw.SelectedCells.Count != 1)
@@ -1044,7 +1012,6 @@ namespace WallNaming
             m_StructLayerSelectComBox.Visible = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OnCopyOneWallStruct(object sender, EventArgs e)
         {
             if (m_StructGridVeiw.SelectedCells.Count != 1)
@@ -1081,7 +1048,6 @@ namespace WallNaming
             m_StructLayerSelectComBox.Visible = false;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void _OnDeleteOneWallStruct(object sender, EventArgs e)
         {
             if (m_StructGridVeiw.SelectedCells.Count != 1)
@@ -1131,14 +1097,12 @@ namespace WallNaming
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private bool _JudgeSequenceFromTop(StructLayersInfo structLayerTop, StructLayersInfo structTemp2)
         {
             // 不做处理，直接返回比较好
             return true;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void OnAllowHanZiInput(object sender, DataGridViewEditingControlShowingEventArgs e)
         {
             if (m_RenameGridView.CurrentCell.ColumnIndex == 2)
@@ -1151,7 +1115,6 @@ namespace WallNaming
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         protected override void Dispose(bool disposing)
         {
             if (disposing && (components != null))
@@ -1161,7 +1124,6 @@ namespace WallNaming
             base.Dispose(disposing);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void InitializeComponent()
         {
             components = new System.ComponentModel.Container();
