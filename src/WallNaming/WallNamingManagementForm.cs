@@ -44,7 +44,7 @@ namespace WallNaming
             UpdateExistWallTypes();
         }
 
-        private void OnChangeTabs(Object sender, EventArgs e)
+        private void OnCoordTreeListViewSelectionChanged(Object sender, EventArgs e)
         {
             if (m_TabControl.SelectedIndex == 1)
             {
@@ -252,7 +252,7 @@ namespace WallNaming
             }
         }
 
-        private void _OnSelectionChanged(Object sender, EventArgs e)
+        private void OnChangeTabs(Object sender, EventArgs e)
         {
             UpdateStructList();
         }
@@ -1135,8 +1135,8 @@ namespace WallNaming
             columnHeader2 = new System.Windows.Forms.ColumnHeader();
             m_ImageList = new System.Windows.Forms.ImageList(components);
             m_RenameBtn = new Button();
-            m_OKBtn = new Button();
-            m_CancelBtn = new Button();
+            m_CloseBtn = new Button();
+            m_RefreshBtn = new Button();
             m_DelSelWallTypesBtn = new Button();
             m_DelAllNotUsedWallTypesBtn = new Button();
             m_TabControl = new TabControl();
@@ -1144,14 +1144,14 @@ namespace WallNaming
             m_SuffixSettingBtn = new Button();
             _structDirectReNameBtn = new Button();
             m_CheckNeedDescrip = new CheckBox();
-            m_CopyOneWallStructBtn = new Button();
+            m_CopyWallTypeBtn = new Button();
             m_RenameGridView = new DataGridView();
             tabPage1 = new TabPage();
             _CopyDownWallStructBtn = new Button();
             m_StructLayerSelectComBox = new ComboBox();
             _DelOneWallStructBtn = new Button();
             _MoveUpWallStructBtn = new Button();
-            _DelDownWallStructBtn = new Button();
+            _MoveDownWallStructBtn = new Button();
             Column2 = new DataGridViewButtonColumn();
             Column5 = new DataGridViewCheckBoxColumn();
             Column1_Copy = new DataGridViewTextBoxColumn();
@@ -1212,7 +1212,7 @@ namespace WallNaming
             m_CoordTreeListView.TabIndex = 19;
             m_CoordTreeListView.UseCompatibleStateImageBehavior = false;
             m_CoordTreeListView.ItemChecked += OnCoordTreeListViewItemCheck;
-            m_CoordTreeListView.SelectedIndexChanged += OnChangeTabs;
+            m_CoordTreeListView.SelectedIndexChanged += OnCoordTreeListViewSelectionChanged;
             // 
             // columnHeader1
             // 
@@ -1242,27 +1242,27 @@ namespace WallNaming
             m_RenameBtn.UseVisualStyleBackColor = true;
             m_RenameBtn.Click += OnChangeStructInfo;
             // 
-            // m_OKBtn
+            // m_CloseBtn
             // 
-            m_OKBtn.DialogResult = DialogResult.Cancel;
-            m_OKBtn.Location = new Point(885, 448);
-            m_OKBtn.Margin = new Padding(4);
-            m_OKBtn.Name = "m_OKBtn";
-            m_OKBtn.Size = new Size(100, 29);
-            m_OKBtn.TabIndex = 17;
-            m_OKBtn.Text = "关闭";
-            m_OKBtn.UseVisualStyleBackColor = true;
+            m_CloseBtn.DialogResult = DialogResult.Cancel;
+            m_CloseBtn.Location = new Point(885, 448);
+            m_CloseBtn.Margin = new Padding(4);
+            m_CloseBtn.Name = "m_CloseBtn";
+            m_CloseBtn.Size = new Size(100, 29);
+            m_CloseBtn.TabIndex = 17;
+            m_CloseBtn.Text = "关闭";
+            m_CloseBtn.UseVisualStyleBackColor = true;
             // 
-            // m_CancelBtn
+            // m_RefreshBtn
             // 
-            m_CancelBtn.DialogResult = DialogResult.OK;
-            m_CancelBtn.Location = new Point(764, 448);
-            m_CancelBtn.Margin = new Padding(4);
-            m_CancelBtn.Name = "m_CancelBtn";
-            m_CancelBtn.Size = new Size(100, 29);
-            m_CancelBtn.TabIndex = 16;
-            m_CancelBtn.Text = "刷新列表";
-            m_CancelBtn.UseVisualStyleBackColor = true;
+            m_RefreshBtn.DialogResult = DialogResult.OK;
+            m_RefreshBtn.Location = new Point(764, 448);
+            m_RefreshBtn.Margin = new Padding(4);
+            m_RefreshBtn.Name = "m_RefreshBtn";
+            m_RefreshBtn.Size = new Size(100, 29);
+            m_RefreshBtn.TabIndex = 16;
+            m_RefreshBtn.Text = "刷新列表";
+            m_RefreshBtn.UseVisualStyleBackColor = true;
             // 
             // m_DelSelWallTypesBtn
             // 
@@ -1297,7 +1297,7 @@ namespace WallNaming
             m_TabControl.SelectedIndex = 0;
             m_TabControl.Size = new Size(463, 428);
             m_TabControl.TabIndex = 23;
-            m_TabControl.SelectedIndexChanged += _OnSelectionChanged;
+            m_TabControl.SelectedIndexChanged += OnChangeTabs;
             // 
             // tabPage2
             // 
@@ -1305,7 +1305,7 @@ namespace WallNaming
             tabPage2.Controls.Add(m_SuffixSettingBtn);
             tabPage2.Controls.Add(_structDirectReNameBtn);
             tabPage2.Controls.Add(m_CheckNeedDescrip);
-            tabPage2.Controls.Add(m_CopyOneWallStructBtn);
+            tabPage2.Controls.Add(m_CopyWallTypeBtn);
             tabPage2.Controls.Add(m_RenameGridView);
             tabPage2.Location = new Point(4, 25);
             tabPage2.Margin = new Padding(4);
@@ -1350,16 +1350,16 @@ namespace WallNaming
             m_CheckNeedDescrip.UseVisualStyleBackColor = true;
             m_CheckNeedDescrip.CheckedChanged += OnChangeNeedDescrip;
             // 
-            // m_CopyOneWallStructBtn
+            // m_CopyWallTypeBtn
             // 
-            m_CopyOneWallStructBtn.Location = new Point(344, 362);
-            m_CopyOneWallStructBtn.Margin = new Padding(4);
-            m_CopyOneWallStructBtn.Name = "m_CopyOneWallStructBtn";
-            m_CopyOneWallStructBtn.Size = new Size(100, 29);
-            m_CopyOneWallStructBtn.TabIndex = 26;
-            m_CopyOneWallStructBtn.Text = "复制";
-            m_CopyOneWallStructBtn.UseVisualStyleBackColor = true;
-            m_CopyOneWallStructBtn.Click += OnCopyCreateNewWallType;
+            m_CopyWallTypeBtn.Location = new Point(344, 362);
+            m_CopyWallTypeBtn.Margin = new Padding(4);
+            m_CopyWallTypeBtn.Name = "m_CopyWallTypeBtn";
+            m_CopyWallTypeBtn.Size = new Size(100, 29);
+            m_CopyWallTypeBtn.TabIndex = 26;
+            m_CopyWallTypeBtn.Text = "复制";
+            m_CopyWallTypeBtn.UseVisualStyleBackColor = true;
+            m_CopyWallTypeBtn.Click += OnCopyCreateNewWallType;
             // 
             // m_RenameGridView
             // 
@@ -1393,7 +1393,7 @@ namespace WallNaming
             tabPage1.Controls.Add(m_StructLayerSelectComBox);
             tabPage1.Controls.Add(_DelOneWallStructBtn);
             tabPage1.Controls.Add(_MoveUpWallStructBtn);
-            tabPage1.Controls.Add(_DelDownWallStructBtn);
+            tabPage1.Controls.Add(_MoveDownWallStructBtn);
             tabPage1.Controls.Add(m_StructGridVeiw);
             tabPage1.Controls.Add(m_RenameBtn);
             tabPage1.Location = new Point(4, 25);
@@ -1450,16 +1450,16 @@ namespace WallNaming
             _MoveUpWallStructBtn.UseVisualStyleBackColor = true;
             _MoveUpWallStructBtn.Click += _OnMoveUpWallStruct;
             // 
-            // _DelDownWallStructBtn
+            // _MoveDownWallStructBtn
             // 
-            _DelDownWallStructBtn.Location = new Point(1, 362);
-            _DelDownWallStructBtn.Margin = new Padding(4);
-            _DelDownWallStructBtn.Name = "_DelDownWallStructBtn";
-            _DelDownWallStructBtn.Size = new Size(64, 29);
-            _DelDownWallStructBtn.TabIndex = 21;
-            _DelDownWallStructBtn.Text = "下移";
-            _DelDownWallStructBtn.UseVisualStyleBackColor = true;
-            _DelDownWallStructBtn.Click += _OnMoveDownWallStruct;
+            _MoveDownWallStructBtn.Location = new Point(1, 362);
+            _MoveDownWallStructBtn.Margin = new Padding(4);
+            _MoveDownWallStructBtn.Name = "_MoveDownWallStructBtn";
+            _MoveDownWallStructBtn.Size = new Size(64, 29);
+            _MoveDownWallStructBtn.TabIndex = 21;
+            _MoveDownWallStructBtn.Text = "下移";
+            _MoveDownWallStructBtn.UseVisualStyleBackColor = true;
+            _MoveDownWallStructBtn.Click += _OnMoveDownWallStruct;
             // 
             // Column2
             // 
@@ -1534,14 +1534,14 @@ namespace WallNaming
             // 
             AutoScaleDimensions = new SizeF(8F, 15F);
             AutoScaleMode = AutoScaleMode.Font;
-            CancelButton = m_OKBtn;
+            CancelButton = m_CloseBtn;
             ClientSize = new Size(996, 489);
             Controls.Add(m_TabControl);
             Controls.Add(m_DelAllNotUsedWallTypesBtn);
             Controls.Add(m_DelSelWallTypesBtn);
             Controls.Add(m_CoordTreeListView);
-            Controls.Add(m_OKBtn);
-            Controls.Add(m_CancelBtn);
+            Controls.Add(m_CloseBtn);
+            Controls.Add(m_RefreshBtn);
             FormBorderStyle = FormBorderStyle.FixedSingle;
             Icon = (Icon)resources.GetObject("$this.Icon");
             Margin = new Padding(4);
@@ -1574,8 +1574,8 @@ namespace WallNaming
         private System.Windows.Forms.ColumnHeader columnHeader1;
         private System.Windows.Forms.ColumnHeader columnHeader2;
         private Button m_RenameBtn;
-        private Button m_OKBtn;
-        private Button m_CancelBtn;
+        private Button m_CloseBtn;
+        private Button m_RefreshBtn;
         private Button m_DelSelWallTypesBtn;
         private Button m_DelAllNotUsedWallTypesBtn;
         private System.Windows.Forms.ImageList m_ImageList;
@@ -1585,9 +1585,9 @@ namespace WallNaming
 
         private TabPage tabPage2;
         private DataGridView m_RenameGridView;
-        private Button m_CopyOneWallStructBtn;
+        private Button m_CopyWallTypeBtn;
         private CheckBox m_CheckNeedDescrip;
-        private Button _DelDownWallStructBtn;
+        private Button _MoveDownWallStructBtn;
         private Button _MoveUpWallStructBtn;
         private Button _DelOneWallStructBtn;
         private ComboBox m_StructLayerSelectComBox;

@@ -8,8 +8,8 @@ namespace WallNaming.Tests
     public class CommandTests
     {
         [Theory]
-        [InlineData("m_OKBtn", Result.Cancelled)]
-        [InlineData("m_CancelBtn", Result.Succeeded)]
+        [InlineData("m_CloseBtn", Result.Cancelled)]
+        [InlineData("m_RefreshBtn", Result.Succeeded)]
         public void TheWindowListsTheTypesInTheirGroupsWithCounts(string closeButton, Result expected)
         {
             string[] rows = null;

@@ -65,7 +65,7 @@ namespace WallNaming.Tests
             {
                 DataGridView grid = ShowLayers(form, "外墙 - 240mm");
                 shown = Layers(grid);
-                Press(form, grid, 0, "_DelDownWallStructBtn");
+                Press(form, grid, 0, "_MoveDownWallStructBtn");
                 Press(form, grid, 4, "_MoveUpWallStructBtn");
                 Press(form, grid, 2, "_CopyDownWallStructBtn");
                 Press(form, grid, 1, "_DelOneWallStructBtn");

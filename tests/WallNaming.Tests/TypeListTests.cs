@@ -43,7 +43,7 @@ namespace WallNaming.Tests
             Ui.RunCommand(doc, form =>
             {
                 Ui.CheckTypes(form, "内墙 - 200mm");
-                Ui.Click(form, "m_CopyOneWallStructBtn");
+                Ui.Click(form, "m_CopyWallTypeBtn");
                 rows = Ui.TreeRows(form);
             });
 
@@ -61,7 +61,7 @@ namespace WallNaming.Tests
             {
                 Ui.CheckTypes(form, "内墙 - 200mm", "外墙 - 240mm");
                 for (int row = 3; row < 7; row++) Rules(form).Rows[row].Cells[0].Value = false;
-                Ui.Click(form, "m_CopyOneWallStructBtn");
+                Ui.Click(form, "m_CopyWallTypeBtn");
             });
 
             Assert.Equal(new[] { "内墙 - 200mm=2", "隔墙 - 100mm=0", "常规 - 300mm=0", "叠层墙 1=1", "幕墙=0", "墙体 任意 1F=2", "墙体 任意 2F=1" }
@@ -125,7 +125,7 @@ namespace WallNaming.Tests
                 Ui.CheckTypes(form, "外墙 - 240mm");
                 Ui.Click(form, "m_DelSelWallTypesBtn");
                 foreach (DataGridViewRow row in Rules(form).Rows) row.Cells[0].Value = false;
-                Ui.Click(form, "m_CopyOneWallStructBtn");
+                Ui.Click(form, "m_CopyWallTypeBtn");
             }));
 
             Assert.Equal(new[] { "请选择需要删除的墙类型", "选择的类型在模型中都有使用，无法删除", "取名规则都设为不可用，请至少选择一项" }, messages);

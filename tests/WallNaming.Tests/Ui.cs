@@ -20,7 +20,7 @@ namespace WallNaming.Tests
         /// Runs the command as the host does; while its window is open, acts on it, then clicks the button.
         /// A message box that no Messages call answers is closed and fails the test.
         /// </summary>
-        public static Result RunCommand(Document doc, Action<WallNamingManagementForm> act, string closeButton = "m_OKBtn")
+        public static Result RunCommand(Document doc, Action<WallNamingManagementForm> act, string closeButton = "m_CloseBtn")
         {
             When<WallNamingManagementForm>(form =>
             {
