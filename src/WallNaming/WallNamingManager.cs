@@ -139,7 +139,7 @@ namespace WallNaming
                 string layerFunction = GetLayerNameByMaterialFunction(layer.Function);
                 string materialName = GetMaterialName(layer);
                 string thickness = (ConvertTheThickness(layer.Width)).ToString();
-                StructLayersInfo layerInfo = new StructLayersInfo(layer, layerFunction, (int)layer.LayerId, materialName, thickness);
+                StructLayersInfo layerInfo = new StructLayersInfo(layer, layerFunction, layer.LayerId, materialName, thickness);
                 wallLayerInfoList.Add(layerInfo);
                 if (-1 != lastCorIndex && lastCorIndex == i)
                 {
@@ -190,7 +190,7 @@ namespace WallNaming
                         {
                             currentLayerInfo.MaterialId = ElementId.InvalidElementId;//置为无效
                         }
-                        currentLayerInfo.Width = ConvertTheInchesFromMillimeters(Convert.ToDouble(eachLayerInfo.m_Thickness));
+                        currentLayerInfo.Width = ConvertTheFeetFromMillimeters(Convert.ToDouble(eachLayerInfo.m_Thickness));
                         layerInfo.Add(currentLayerInfo);
                         //判断这一层图层是否是结构layer
                         if (eachLayerInfo.m_StructureLayer.Function == MaterialFunctionAssignment.Structure)
@@ -324,10 +324,7 @@ namespace WallNaming
             trans.Start("墙体类型统一命名");
             try
             {
-                List<Level> levelList;//当前墙构成类型的所有图元的标高
-                {
-                    levelList = GetLevelsInfo(wallTypeInfo.WallTypeId, wallInstanceList);
-                }
+                List<Level> levelList = GetLevelsInfo(wallTypeInfo.WallTypeId, wallInstanceList);//当前墙构成类型的所有图元的标高
                 string newName = GetTheFinalName(wallTypeInfo, namingRegularInfoList, wallInstanceList, levelList);//get the final name
                 if (newName.CompareTo("") == 0)
                 {
@@ -371,8 +368,7 @@ namespace WallNaming
                     {
                         if (levelList.Count == 1)
                         {//分层级并且只有一个层级
-                            string curName = newName;
-                            curName = curName.Replace(NamingManagement.Level, levelList[0].Name);
+                            string curName = newName.Replace(NamingManagement.Level, levelList[0].Name);
                             wallTypeInfo.SetWallTypeName(curName);
                             wallTypeInfo.FillName = curName;
                             newWallTypeInfoList.Add(wallTypeInfo);
@@ -383,8 +379,7 @@ namespace WallNaming
                             {//存在层名称
                                 foreach (Level theLevel in levelList)
                                 {
-                                    string theName = newName;
-                                    theName = theName.Replace(NamingManagement.Level, theLevel.Name);
+                                    string theName = newName.Replace(NamingManagement.Level, theLevel.Name);
                                     CreateAType(wallTypeInfo, theName, wallInstanceList, theLevel, ref newWallTypeInfoList);
                                 }
                             }
@@ -450,11 +445,11 @@ namespace WallNaming
                                         List<Autodesk.Revit.DB.Wall> curWallInstanceList, List<Level> levelList)
         {
             CompoundStructureLayer layerInfo = null;
-            string m_FinishValue = "", m_FinishThicknessValue = "";//装修层，装修厚度
+            string finishValue = "", finishThicknessValue = "";//装修层，装修厚度
             if (wallTypeInfo.TheWallKind == WallKind.Basic)
             {//基本墙获取最中间的内核
                 layerInfo = GetWallStructLayerInfo(wallTypeInfo.ComStructure);
-                GetWallFinishLayerInfo(wallTypeInfo.ComStructure, ref m_FinishValue, ref m_FinishThicknessValue);
+                GetWallFinishLayerInfo(wallTypeInfo.ComStructure, ref finishValue, ref finishThicknessValue);
             }
             string curName = "";
             foreach (NamingRegularInfo element in namingRegularInfoList)
@@ -501,7 +496,7 @@ namespace WallNaming
                             {
                                 if (wallTypeInfo.TheWallKind == WallKind.Basic)
                                 {
-                                    curName = ConnentString(curName, m_FinishValue);
+                                    curName = ConnentString(curName, finishValue);
                                 }
                             }
                             else
@@ -514,7 +509,7 @@ namespace WallNaming
                             {
                                 if (wallTypeInfo.TheWallKind == WallKind.Basic)
                                 {
-                                    curName = ConnentString(curName, m_FinishThicknessValue);
+                                    curName = ConnentString(curName, finishThicknessValue);
                                 }
                             }
                             else
@@ -553,7 +548,7 @@ namespace WallNaming
             {
                 return furname;
             }
-            return furname += NamingManagement.OneSpace + prename;
+            return furname + NamingManagement.OneSpace + prename;
         }       
 
         /// <summary>
@@ -704,7 +699,7 @@ namespace WallNaming
                 return "无核心";
             }
             ElementId materialId = layer.MaterialId;
-            if (materialId == ElementId.InvalidElementId || (ElementId)null == materialId)
+            if (materialId == ElementId.InvalidElementId || null == materialId)
             {
                 return "<按类别>";
             }
@@ -784,8 +779,7 @@ namespace WallNaming
                             if (index != -1)
                             {
                                 newWallTypeInfo[index].SetWallType(ref wallInstance);
-                                int temCount = newWallTypeInfo[index].ElementsCount + 1;
-                                newWallTypeInfo[index].ElementsCount = temCount;
+                                newWallTypeInfo[index].ElementsCount++;
                             }
                         }
                     }
@@ -839,30 +833,27 @@ namespace WallNaming
         /// <returns></returns>
         private string OperateSameName(string currentName)
         {
-            string pipeName = currentName;
             List<string> names = new List<string>();
+            IList<Element> wallElements = (new Autodesk.Revit.DB.FilteredElementCollector(m_CmdData.Application.ActiveUIDocument.Document)).OfClass(typeof(WallType)).ToElements();
+            foreach (Element element in wallElements)
             {
-                IList<Element> wallElements = (new Autodesk.Revit.DB.FilteredElementCollector(m_CmdData.Application.ActiveUIDocument.Document)).OfClass(typeof(WallType)).ToElements();
-                foreach (Element element in wallElements)
-                {
-                    WallType wallType = element as WallType;
-                    names.Add(wallType.Name);
-                }
+                WallType wallType = element as WallType;
+                names.Add(wallType.Name);
             }
-            pipeName = "";
+            string newName = "";
             for (int nameIdx = 0; true; ++nameIdx)
             {
-                pipeName = currentName;
+                newName = currentName;
                 if (nameIdx != 0)
                 {
-                    pipeName += NamingManagement.OneNameBreakMark + nameIdx.ToString() + NamingManagement.SpaceMark;
+                    newName += NamingManagement.OneNameBreakMark + nameIdx.ToString() + NamingManagement.SpaceMark;
                 }
-                if (names.FindIndex(findname => findname.CompareTo(pipeName) == 0) == -1)
+                if (names.FindIndex(findname => findname.CompareTo(newName) == 0) == -1)
                 {//没有存在相同的
                     break;
                 }
             }
-            return pipeName;
+            return newName;
         }
         /// <summary>
         /// 获取墙类型信息列表，要求图元个数不为0的类型在上部，其中将带编号的放在最头部，不带编号的放在对应的下面
@@ -904,7 +895,7 @@ namespace WallNaming
         /// </summary>
         /// <param name="currentThickness"></param>
         /// <returns></returns>
-        private double ConvertTheInchesFromMillimeters(Double currentThickness)
+        private double ConvertTheFeetFromMillimeters(Double currentThickness)
         {
             return currentThickness / 304.8;
         }

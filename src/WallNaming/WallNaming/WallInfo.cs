@@ -102,15 +102,8 @@ namespace WallNaming
         {
             if (false == IsChanged)
             {
-                try
-                {
-                    doc.Delete(WallTypeId);
-                    m_wallType = null;
-                }
-                catch (System.Exception ex)
-                {
-                    throw;
-                }
+                doc.Delete(WallTypeId);
+                m_wallType = null;
             }
             else if (IsChanged)
             {
