@@ -715,20 +715,13 @@ namespace WallNaming
                 return;
             }
 
-            int gridViewX = m_StructGridVeiw.Location.X;
-            int gridViewY = m_StructGridVeiw.Location.Y;
             Rectangle rectangleRel = m_StructGridVeiw.GetCellDisplayRectangle(e.ColumnIndex, e.RowIndex, false);
-            int relX = rectangleRel.X;
-            int relY = rectangleRel.Y;
-            int X = gridViewX + relX;
-            int Y = gridViewY + relY;
 
             //显示出来comboBox
-            m_StructLayerSelectComBox.Location = new Point(X, Y);
+            m_StructLayerSelectComBox.Location = new Point(m_StructGridVeiw.Location.X + rectangleRel.X, m_StructGridVeiw.Location.Y + rectangleRel.Y);
             m_StructLayerSelectComBox.Size = rectangleRel.Size;
 
-            int i = m_StructLayerSelectComBox.FindString(cell.Value.ToString());
-            m_StructLayerSelectComBox.SelectedIndex = i;
+            m_StructLayerSelectComBox.SelectedIndex = m_StructLayerSelectComBox.FindString(cell.Value.ToString());
 
             m_StructLayerSelectComBox.Visible = true;
             m_StructLayerSelectComBox.BringToFront();
@@ -930,8 +923,6 @@ namespace WallNaming
                 bool isChecked = Convert.ToBoolean(row.Cells[0].Value.ToString());
                 if (isChecked)
                 {
-                    int regulaId = i;
-                    bool checkedTemp = Convert.ToBoolean(row.Cells[0].Value.ToString());
                     string regularName = row.Cells[1].Value.ToString();
 
                     string regularValue = "";
@@ -943,7 +934,7 @@ namespace WallNaming
                     bool autoNameChecked = Convert.ToBoolean(row.Cells[3].Value.ToString());
                     bool autoNameReadOnly = row.Cells[3].ReadOnly;
 
-                    NamingRegularInfo namingRegularTemp = new NamingRegularInfo((NamingRegularType)regulaId, regularName, regularValue, checkedTemp, true, autoNameChecked, autoNameReadOnly);
+                    NamingRegularInfo namingRegularTemp = new NamingRegularInfo((NamingRegularType)i, regularName, regularValue, isChecked, true, autoNameChecked, autoNameReadOnly);
                     namingRegulars.Add(namingRegularTemp);
                 }
             }
