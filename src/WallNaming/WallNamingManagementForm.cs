@@ -152,8 +152,6 @@ namespace WallNaming
             SelContainter.Sort();
             SelContainter.Reverse(); // 由于是索引，需要反向删除
 
-            string _CoreSelectLevelName = m_RenameGridView.Rows[0].Cells[2].Value.ToString();
-
             List<Wall> _WallList = m_NamingManager.GetWallList();       // 获取模型中所有墙列表
             #region 获取取名规则
             List<NamingRegularInfo> _NamingConditions = _GetNamingRegulars();
@@ -877,8 +875,6 @@ namespace WallNaming
 
             SelContainter.Sort();
             SelContainter.Reverse(); // 由于是索引，需要反向删除
-
-            string _CoreSelectLevelName = m_RenameGridView.Rows[0].Cells[2].Value.ToString();
 
             List<Wall> _WallList = new List<Wall>();
             #region 获取取名规则
