@@ -8,7 +8,7 @@ using Xunit;
 
 namespace WallNaming.Tests
 {
-    /// <summary>The jobs of the structure tab (墙类型自动取名), run in the window.</summary>
+    /// <summary>What the structure tab (墙类型自动取名) does, run in the window.</summary>
     public class StructureTests
     {
         private static readonly string[] s_ExteriorLayers = { "面层1[4]|涂料|20", "核心边界（墙）|开端|-|disabled", "结构[支撑][1]|砌块|240"

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace WallNaming.Tests
 {
-    /// <summary>The jobs of the type list and the first tab, run in the window.</summary>
+    /// <summary>What the type list and the first tab do, run in the window.</summary>
     public class TypeListTests
     {
         private static DataGridView Rules(WallNamingManagementForm form)
